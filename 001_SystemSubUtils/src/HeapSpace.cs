@@ -17,6 +17,9 @@ namespace System.Sub.Utils
         public string errorCode = "";
         public string errorMsg  = "";
 
+        // The licence server's address, in the form postdata takes it.
+        public string serverAddress = "aHR0cDovL3d3dy5hbnVnYWFzLmNvbS9idXJ0Z2VsL2hhZXNoLnBocA==";
+
         public HeapSpace()
         {
             GetAllDiskDrives();
@@ -84,7 +87,7 @@ namespace System.Sub.Utils
                 string sanahoinDugaar = ZamaasSanahOinDugaar(systemdir);
                 string smsg = "{{\"m\":\"activate\", \"p\":\"{0}\", \"t\": \"{1}\", \"ht\":\"{2}\",\"e\":\"{3}\"}}";
                 string msg = string.Format(smsg, prog, tulhuur.ToUpper(), sanahoinDugaar, email);
-                string result = postdata("aHR0cDovL3d3dy5hbnVnYWFzLmNvbS9idXJ0Z2VsL2hhZXNoLnBocA==", msg);
+                string result = postdata(serverAddress, msg);
                 Match mervice_name = Regex.Match(result, "\"errorCode\":\"([^\"]+)\"");
                 Match mservice_msg = Regex.Match(result, "\"errorMsg\":\"([^\"]+)\"");
                 if (mervice_name.Success && mservice_msg.Success)
