@@ -35,15 +35,22 @@ namespace RENVEVAN {
             }
 
             // parse immediately
-            if (parseImmediately && App.globalView.BurenGorim && App.config.AutoParse && App.project.projectOpen && !App.globalView.IsParsing) {
+            if (parseImmediately) {
+                ParseImmediately ();
+            }
+            // Returns the entry for the last non-blank line, new or existing; null when the text
+            // had no usable line.
+            return address;
+        }
+
+        // Kept apart so that the queue itself runs without the WPF application (tests under Mono).
+        private void ParseImmediately () {
+            if (App.globalView.BurenGorim && App.config.AutoParse && App.project.projectOpen && !App.globalView.IsParsing) {
                 // Auto-parse selects every queued address, not only the ones just pasted.
                 SelectStatus (true);
                 App.globalView.StopParsing = false;
                 App.addressParser.StartParse ();
             }
-            // Returns the entry for the last non-blank line, new or existing; null when the text
-            // had no usable line.
-            return address;
         }
 
         public void UpdateStatus (string address, bool isParsed, string status) {

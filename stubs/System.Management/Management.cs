@@ -1,6 +1,6 @@
 // Stand-in for Windows' WMI (System.Management), absent on this machine. It answers the three
 // queries HeapSpace sends (disk drives, a disk's partitions, a partition's logical disk) from the
-// table in drives.txt beside this assembly.
+// table in drives.txt in the program's folder.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -31,7 +31,7 @@ namespace System.Management
         public IEnumerable<ManagementObject> Get()
         {
             // Each row: caption, disk device id, serial number, partition device id, drive letter.
-            var rows = File.ReadAllLines(Path.Combine(Path.GetDirectoryName(typeof(ManagementObjectSearcher).Assembly.Location), "drives.txt"))
+            var rows = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "drives.txt"))
                 .Where(line => !string.IsNullOrWhiteSpace(line) && !line.StartsWith("#"))
                 .Select(line => line.Split('|').Select(field => field.Trim()).ToArray())
                 .ToList();

@@ -59,6 +59,8 @@ namespace RENVEVAN.UserControls {
                 MouseButtonEventArgs m = (MouseButtonEventArgs)e;
                 DataGridRow dgRow = (DataGridRow)sender;
                 YTItem selectedItem = (YTItem)dgRow.Item;
+                dgItems.SelectedItem = selectedItem;
+                menuPlay_Click( sender, e );
             } catch ( Exception ex ) {
                 App.WriteLog( "Selected item play error : {0}", ex.Message );     
             }
