@@ -47,6 +47,21 @@ namespace Tests
             Assert.Single(list);
             list.PasteAddresses("https://youtu.be/a", false);
             Assert.Equal(2, list.Count);
+            Assert.Null(list.PasteAddresses("\r\n  \n", false));
+        }
+
+        [Fact]
+        public void ChangeIsNotifiedOnlyForANewValue()
+        {
+            var address = new ParseAddress();
+            var changed = new System.Collections.Generic.List<string>();
+            address.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            Assert.False(address.isModified);
+            address.status = "Parsing";
+            address.status = "Parsing";
+            Assert.Equal(new[] { "status" }, changed);
+            Assert.True(address.isModified);
+            Assert.Null(address.log);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 
 namespace RENVEVAN {
@@ -77,7 +78,9 @@ namespace RENVEVAN {
                 Directory.SetCurrentDirectory (projectPath);
                 projectOpen = true;
 
-                App.config.prevProjects.RemoveAll (p => string.Equals (p.ProjectPath, projectPath, StringComparison.OrdinalIgnoreCase));
+                foreach (PrevProject prev in App.config.prevProjects.Where (p => string.Equals (p.ProjectPath, projectPath, StringComparison.OrdinalIgnoreCase)).ToList ()) {
+                    App.config.prevProjects.Remove (prev);
+                }
                 App.config.prevProjects.Insert (0, new PrevProject { Name = projectName, ProjectPath = projectPath });
                 App.config.lastFolder = Path.GetDirectoryName (projectPath.TrimEnd ('\\'));
                 App.config.Save ();

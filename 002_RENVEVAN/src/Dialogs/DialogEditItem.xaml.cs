@@ -62,9 +62,9 @@ namespace RENVEVAN.Dialogs
                             File.Delete(newFileName);
                     }
                     File.Move(newPath, newFileName);
-                    item.filename = Path.GetFileNameWithoutExtension(newFileName);
-                    item.fileExt = txtFileExt.Text.Trim();
                 }
+                item.filename = Path.GetFileNameWithoutExtension(newFileName);
+                item.fileExt = txtFileExt.Text.Trim();
             }
             else
             {

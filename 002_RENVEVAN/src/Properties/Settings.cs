@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Configuration;
 
 namespace RENVEVAN.Properties {
@@ -15,10 +15,10 @@ namespace RENVEVAN.Properties {
         }
 
         [UserScopedSetting, SettingsSerializeAs (SettingsSerializeAs.Xml)]
-        public List<PrevProject> prevProjects {
+        public ObservableCollection<PrevProject> prevProjects {
             get {
-                if (this["prevProjects"] == null) this["prevProjects"] = new List<PrevProject> ();
-                return (List<PrevProject>)this["prevProjects"];
+                if (this["prevProjects"] == null) this["prevProjects"] = new ObservableCollection<PrevProject> ();
+                return (ObservableCollection<PrevProject>)this["prevProjects"];
             }
         }
 
