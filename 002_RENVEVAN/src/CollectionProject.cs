@@ -72,10 +72,11 @@ namespace RENVEVAN {
                         new XElement ("Sources"), new XElement ("Items")));
                     App.collectionXDoc.Save (historyPath);
                 }
-                SourceHistory.LoadFromFile ();
-                App.itemsList.LoadFromXDoc ();
+                // Items check their files by bare file name, so the folder is made current first.
                 App.workingPath = projectPath;
                 Directory.SetCurrentDirectory (projectPath);
+                SourceHistory.LoadFromFile ();
+                App.itemsList.LoadFromXDoc ();
                 projectOpen = true;
 
                 foreach (PrevProject prev in App.config.prevProjects.Where (p => string.Equals (p.ProjectPath, projectPath, StringComparison.OrdinalIgnoreCase)).ToList ()) {
