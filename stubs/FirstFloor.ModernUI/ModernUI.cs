@@ -93,6 +93,7 @@ namespace FirstFloor.ModernUI.Windows.Controls
 
         public ModernDialog()
         {
+            WindowStartupLocation = WindowStartupLocation.CenterOwner;
             OkButton = CreateButton("OK", MessageBoxResult.OK, true);
             yesButton = CreateButton("Yes", MessageBoxResult.Yes, true);
             noButton = CreateButton("No", MessageBoxResult.No, false);
