@@ -116,8 +116,8 @@ namespace RENVEVAN.UserControls {
 
         private void menuReDownload_Click( object sender, RoutedEventArgs e ) {
             MessageBoxResult result = ModernDialog.ShowMessage( "Existing files will be deleted, Continue", "Force Redownload", MessageBoxButton.YesNo, null );
-            // Only an explicit No stops; any other result goes on to delete files.
-            if ( result == MessageBoxResult.No ) { return; }
+            // Only an explicit Yes goes on to delete files; No or closing the dialog stops.
+            if ( result != MessageBoxResult.Yes ) { return; }
 
             YTItem selectedItem;
             string filePath;
