@@ -82,11 +82,19 @@ namespace RENVEVAN.Dialogs
             }));
         }
 
-        // The event that will fire when the file is completely downloaded
+        // The event that will fire when the download ends, completed or not
         void client_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
             this.Dispatcher.BeginInvoke((Action)(() =>
             {
+                // A failed or cancelled download leaves no installer to run.
+                if (e.Error != null || e.Cancelled)
+                {
+                    ErrorMsg = e.Error != null ? e.Error.Message : "Download cancelled";
+                    lblProgress.Content = "Download Failed! " + ErrorMsg;
+                    btnUpdate.IsEnabled = false;
+                    return;
+                }
                 lblProgress.Content = "Download Completed!";
                 btnUpdate.IsEnabled = true;
                 this.Activate();
