@@ -39,7 +39,9 @@ namespace RENVEVAN.Dialogs
             {
                 if (!string.IsNullOrWhiteSpace(ProductName))
                     productUdateTitle = string.Format("Product Update : {0}", ProductName);
-                XDocument xDoc = XDocument.Load(client.OpenRead(VersionURL));
+                XDocument xDoc;
+                using (Stream versionStream = client.OpenRead(VersionURL))
+                    xDoc = XDocument.Load(versionStream);
                 Version curVer = new Version(CurrentVersion);
                 Version updVer = new Version(xDoc.Root.Element("version").Value);
                 prodUpdated = updVer > curVer;
