@@ -55,6 +55,9 @@ namespace RENVEVAN.Dialogs
                         if (File.Exists(updateFilePath))
                             File.Delete(updateFilePath);
 
+                        // Removed first, so a later check in the session does not add them twice.
+                        client.DownloadProgressChanged -= client_DownloadProgressChanged;
+                        client.DownloadFileCompleted -= client_DownloadFileCompleted;
                         client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(client_DownloadProgressChanged);
                         client.DownloadFileCompleted += new AsyncCompletedEventHandler(client_DownloadFileCompleted);
                         client.DownloadFileAsync(new Uri(SetupURL), updateFilePath);
