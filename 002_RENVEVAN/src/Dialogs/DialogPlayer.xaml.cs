@@ -18,6 +18,8 @@ namespace RENVEVAN.Dialogs
         public DialogPlayer()
         {
             InitializeComponent();
+            // The position timer stops with the window, so a closed player is not kept alive.
+            Closed += (s, e) => timer.Stop();
         }
 
         public void InitPlayer(YTItem _item)
