@@ -81,7 +81,7 @@ namespace RENVEVAN.Dialogs
                         {
                             strTemp = nameFrom.ToLower().Trim();
                             strTemp = strTemp.TrimStart(new char[] { });
-                            if (strTemp.Length > 1)
+                            if (strTemp.Length > 0)
                                 strTemp = char.ToUpper(strTemp[0]) + strTemp.Substring(1);
                             item.renamed = strTemp.Trim();
                         }
