@@ -100,7 +100,10 @@ namespace RENVEVAN {
                 return;
             }
             try {
-                SourceHistory.SaveToXDoc ();
+                // A Sources node that failed to build is not written over the file.
+                if (!SourceHistory.SaveToXDoc ()) {
+                    return;
+                }
                 App.itemsList.SaveToXDoc ();
                 App.collectionXDoc.Save (Path.Combine (App.workingPath, App.CollectionHistoryFile));
             } catch (Exception ex) {

@@ -160,8 +160,7 @@ namespace RENVEVAN {
         }
 
         /// <summary>
-        /// Rewrites the whole Sources node from the list; it returns true even when building failed
-        /// and was only logged.
+        /// Rewrites the whole Sources node from the list; false, and logged, when building failed.
         /// </summary>
         public bool SaveToXDoc() {
             try {
@@ -190,6 +189,7 @@ namespace RENVEVAN {
                 }
             } catch ( Exception ex ) {
                 App.WriteLog( "Adding sources to XML failed : {0}", ex.Message );
+                return false;
             }
             return true;
         }
