@@ -31,6 +31,9 @@ namespace RENVEVAN.Dialogs
         public ProdUpdate()
         {
             InitializeComponent();
+            // Attached once here, so repeated update checks do not add them again.
+            client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(client_DownloadProgressChanged);
+            client.DownloadFileCompleted += new AsyncCompletedEventHandler(client_DownloadFileCompleted);
         }
 
         public async void CheckUpdate(Boolean openUpdate = true)
@@ -55,11 +58,6 @@ namespace RENVEVAN.Dialogs
                         if (File.Exists(updateFilePath))
                             File.Delete(updateFilePath);
 
-                        // Removed first, so a later check in the session does not add them twice.
-                        client.DownloadProgressChanged -= client_DownloadProgressChanged;
-                        client.DownloadFileCompleted -= client_DownloadFileCompleted;
-                        client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(client_DownloadProgressChanged);
-                        client.DownloadFileCompleted += new AsyncCompletedEventHandler(client_DownloadFileCompleted);
                         client.DownloadFileAsync(new Uri(SetupURL), updateFilePath);
                         Application.Current.Dispatcher.BeginInvoke(new Action(() => 
                             { 
