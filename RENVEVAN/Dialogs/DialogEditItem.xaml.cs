@@ -77,7 +77,7 @@ namespace RENVEVAN.Dialogs
             Close();
         }
 
-        private void cbLocate_Click(object sender, RoutedEventArgs e)
+        private void btnLocate_Click(object sender, RoutedEventArgs e)
         {
             OpenFileDialog dlg = new OpenFileDialog();
             dlg.Multiselect = false;

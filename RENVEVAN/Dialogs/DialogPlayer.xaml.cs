@@ -34,7 +34,7 @@ namespace RENVEVAN.Dialogs
 
         private void mediaPlayer_MediaOpened(object sender, RoutedEventArgs e)
         {
-            btnSlider.Maximum = mediaPlayer.NaturalDuration.TimeSpan.TotalSeconds;
+            sliderPosition.Maximum = mediaPlayer.NaturalDuration.TimeSpan.TotalSeconds;
             mediaPlayer.LoadedBehavior = MediaState.Manual;
             mediaPlayer.Play();
 
@@ -42,7 +42,7 @@ namespace RENVEVAN.Dialogs
             timer.Tick += (s, ea) =>
                 {
                     if (!sliderDragging)
-                        btnSlider.Value = mediaPlayer.Position.TotalSeconds;
+                        sliderPosition.Value = mediaPlayer.Position.TotalSeconds;
                 };
             timer.Start();
         }
@@ -76,16 +76,16 @@ namespace RENVEVAN.Dialogs
             Close();
         }
 
-        private void btnSlider_PreviewMouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void sliderPosition_PreviewMouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             sliderDragging = true;
         }
 
-        private void btnSlider_PreviewMouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        private void sliderPosition_PreviewMouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             try
             {
-                mediaPlayer.Position = new TimeSpan(0, 0, (int)btnSlider.Value);
+                mediaPlayer.Position = new TimeSpan(0, 0, (int)sliderPosition.Value);
                 sliderDragging = false;
             }
             catch (Exception ex)

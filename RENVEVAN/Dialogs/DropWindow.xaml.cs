@@ -19,7 +19,7 @@ namespace RENVEVAN.Dialogs
             sb = (Storyboard)this.FindResource("sbDropLogo");
         }
 
-        private void ModernWindow_Drop(object sender, DragEventArgs e)
+        private void Window_Drop(object sender, DragEventArgs e)
         {
             bool isText = e.Data.GetDataPresent(DataFormats.Text, true) || e.Data.GetDataPresent(DataFormats.UnicodeText, true);
             if (!isText) return;

@@ -23,8 +23,8 @@ namespace RENVEVAN.Dialogs
         public String updateFilePath = String.Empty;
         public String ErrorMsg = String.Empty;
 
-        public String productUdateMessage = "There is new version released, do you want to update?";
-        public String productUdateTitle = "Product Update";
+        public String productUpdateMessage = "There is new version released, do you want to update?";
+        public String productUpdateTitle = "Product Update";
 
         WebClient client = new WebClient();
 
@@ -41,7 +41,7 @@ namespace RENVEVAN.Dialogs
             try
             {
                 if (!string.IsNullOrWhiteSpace(ProductName))
-                    productUdateTitle = string.Format("Product Update : {0}", ProductName);
+                    productUpdateTitle = string.Format("Product Update : {0}", ProductName);
                 XDocument xDoc;
                 using (Stream versionStream = client.OpenRead(VersionURL))
                     xDoc = XDocument.Load(versionStream);
@@ -52,7 +52,7 @@ namespace RENVEVAN.Dialogs
                 {
                     if (openUpdate)
                     {
-                        if (MessageBox.Show(productUdateMessage, productUdateTitle, MessageBoxButton.YesNo, MessageBoxImage.Asterisk) != MessageBoxResult.Yes)
+                        if (MessageBox.Show(productUpdateMessage, productUpdateTitle, MessageBoxButton.YesNo, MessageBoxImage.Asterisk) != MessageBoxResult.Yes)
                             return;
 
                         if (File.Exists(updateFilePath))
@@ -61,7 +61,7 @@ namespace RENVEVAN.Dialogs
                         client.DownloadFileAsync(new Uri(SetupURL), updateFilePath);
                         Application.Current.Dispatcher.BeginInvoke(new Action(() => 
                             { 
-                                App.updateWindow.Title = productUdateTitle;
+                                App.updateWindow.Title = productUpdateTitle;
                                 App.updateWindow.Show(); 
                             }));
                     }
@@ -113,12 +113,12 @@ namespace RENVEVAN.Dialogs
         {
             if (!File.Exists(updateFilePath))
             {
-                MessageBox.Show("Downloaded update file could not found!", productUdateTitle, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show("Downloaded update file could not found!", productUpdateTitle, MessageBoxButton.OK, MessageBoxImage.Warning);
                 this.Close();
                 return;
             }
 
-            if (MessageBox.Show("The current application will be closed and start the new downloaded update setup, Continue?", productUdateTitle, MessageBoxButton.YesNo, MessageBoxImage.Asterisk) != MessageBoxResult.Yes)
+            if (MessageBox.Show("The current application will be closed and start the new downloaded update setup, Continue?", productUpdateTitle, MessageBoxButton.YesNo, MessageBoxImage.Asterisk) != MessageBoxResult.Yes)
                 return;
 
             this.Hide();

@@ -82,10 +82,10 @@ namespace RENVEVAN.Pages.Download {
             // Several selected items go to the bulk renamer; one item opens the single-item
             // editor.
             if (dgParsedList.SelectedItems.Count > 1) {
-                DialogRenamer ddialog = new DialogRenamer ();
-                ddialog.InitList (ref dgParsedList);
-                ddialog.Owner = App.mainWindow;
-                ddialog.ShowDialog ();
+                DialogRenamer dialogRenamer = new DialogRenamer ();
+                dialogRenamer.InitList (ref dgParsedList);
+                dialogRenamer.Owner = App.mainWindow;
+                dialogRenamer.ShowDialog ();
                 return;
             }
 
