@@ -28,8 +28,8 @@ namespace RENVEVAN.Dialogs
             DataContext = item;
 
             Title = item.title;
-            cbFileExists.IsChecked = item.fileExists > 0 ? true : false;
-            cbExcluded.IsChecked = item.isExcluded > 0 ? true : false;
+            cbFileExists.IsChecked = item.fileExists > 0;
+            cbExcluded.IsChecked = item.isExcluded > 0;
 
             String ThumbUri = item.GetThumbPath(true);
             if (File.Exists(ThumbUri))
@@ -83,8 +83,7 @@ namespace RENVEVAN.Dialogs
             dlg.Multiselect = false;
             dlg.Filter = "All Files (*.*)|*.*";
 
-            Nullable<Boolean> result = dlg.ShowDialog();
-            if (result == true)
+            if (dlg.ShowDialog() == true)
             {
                 txtFilename.Text = dlg.FileName;
                 txtFileExt.Text = Path.GetExtension(dlg.FileName);

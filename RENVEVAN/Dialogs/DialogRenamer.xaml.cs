@@ -80,7 +80,6 @@ namespace RENVEVAN.Dialogs
                         else if (rbMakeCapitalize.IsChecked == true)
                         {
                             strTemp = nameFrom.ToLower().Trim();
-                            strTemp = strTemp.TrimStart(new char[] { });
                             if (strTemp.Length > 0)
                                 strTemp = char.ToUpper(strTemp[0]) + strTemp.Substring(1);
                             item.renamed = strTemp.Trim();
@@ -116,10 +115,7 @@ namespace RENVEVAN.Dialogs
                     if (cbRenameTo.SelectedIndex == 0)
                         item.title = item.renamed;
                     else
-                    {
-                        String tempStr = item.renamed;
-                        item.filename = tempStr;
-                    }
+                        item.filename = item.renamed;
                 }
                 item.IsProcessChecked = false;
                 item.renamed = String.Empty;

@@ -75,8 +75,8 @@ namespace RENVEVAN.Dialogs
 
         void client_DownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
-            double bytesIn = double.Parse(e.BytesReceived.ToString());
-            double totalBytes = double.Parse(e.TotalBytesToReceive.ToString());
+            double bytesIn = e.BytesReceived;
+            double totalBytes = e.TotalBytesToReceive;
             double progress = bytesIn / totalBytes * 100;
 
             this.Dispatcher.BeginInvoke((Action)(() =>

@@ -56,7 +56,6 @@ namespace RENVEVAN.UserControls {
 
         private void RowDoubleClick( object sender, RoutedEventArgs e ) {
             try {
-                MouseButtonEventArgs m = (MouseButtonEventArgs)e;
                 DataGridRow dgRow = (DataGridRow)sender;
                 YTItem selectedItem = (YTItem)dgRow.Item;
                 dgItems.SelectedItem = selectedItem;
